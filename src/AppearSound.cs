@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace QuavaRa
+{
+    public class AppearSound : StateMachineBehaviour
+    {
+        [SerializeField] string _soundName;
+
+        override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+        {
+            // It plays on every state entry, looping if the state loops.
+            SingletonMonoBehaviour<AudioManager>.Instance.PlayCharacterSound(_soundName, stateInfo.loop);
+        }
+    }
+}

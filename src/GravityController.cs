@@ -1,0 +1,25 @@
+using UnityEngine;
+
+namespace QuavaRa
+{
+    public class GravityController : IInputController
+    {
+        public void Update(Controller2D controller)
+        {
+            #if ((UNITY_IOS || UNITY_ANDROID) && !UNITY_EDITOR)
+            if(Input.touchCount > 0)
+            {
+                Touch touch = Input.GetTouch(0);
+                if(touch.phase == TouchPhase.Began && controller.IsGrounded && controller.Gravity != 0 && !UIRaycaster.IsPointerOverUIObject())
+                    controller.ChangeGravity();
+            }
+            #else
+            if(Input.GetMouseButtonDown(0))
+            {
+                if(controller.IsGrounded && controller.Gravity != 0 && !UIRaycaster.IsPointerOverUIObject())
+                    controller.ChangeGravity();
+            }
+            #endif
+        }
+    }
+}

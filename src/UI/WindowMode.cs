@@ -1,0 +1,11 @@
+namespace QuavaRa.UI
+{
+	/// <summary>
+	/// Default is 0, so an unset mode is Default rather than Overlay.
+	/// </summary>
+	public enum WindowMode
+	{
+		Default,
+		Overlay
+	}
+}
