@@ -14,6 +14,8 @@ namespace QuavaRa
 		public const string InAppPurchaseAbbr   = "IAP";
 		public const int TutorialPhasesTotal    = 5;
 
+		public static bool IsMobile { get { return UnityEngine.Application.isMobilePlatform; } }
+
 		/// <summary>
 		/// Numbered from 1, not 0; each metric keeps its own fixed index.
 		/// </summary>

@@ -606,7 +606,7 @@ namespace QuavaRa
         {
             // The shop waits until the splash scene is gone so that a deep link at launch opens it
             // in the menu.
-            while (Application.isShowingSplashScreen || SingletonMonoBehaviour<GameManager>.Instance.ActiveScene == GameScenes.Splash)
+            while (Application.isShowingSplashScreen || SingletonMonoBehaviour<GameManager>.Instance.ActiveScene == GameScenes.SplashScreen)
                 yield return null;
 
             // Waiting for the end of frame lets the new scene's UI finish initialising before the

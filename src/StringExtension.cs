@@ -68,7 +68,7 @@ public static class StringExtension
     /// </summary>
     /// <returns>The escaped URL.</returns>
     /// <param name="url">URL.</param>
-    public static string EscapeUrl(string url)
+    public static string EscapeUrl(this string url)
     {
         // EscapeURL writes spaces as "+", which is swapped for "%20".
         return WWW.EscapeURL(url).Replace("+", "%20");

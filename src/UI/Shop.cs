@@ -336,7 +336,7 @@ namespace QuavaRa.UI
 
 			switch (type)
 			{
-				case InAppData.NonConsumableType.AllCharacters:
+				case InAppData.NonConsumableType.UnlockAllCharacters:
 
 					// Assumes character indices run from zero up to the number of Character names.
 					int charactersCount = Enum.GetNames(typeof(Character)).Length;

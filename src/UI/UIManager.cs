@@ -121,8 +121,8 @@ namespace QuavaRa.UI
             // stack.
             if (IsWindowOpen(window)) return;
 
-            // Solo mode closes only the top window, not every window below it.
-            if (window.Mode == WindowMode.Solo && _activeWindows.Count > 0)
+            // Default mode closes only the top window, not every window below it.
+            if (window.Mode == WindowMode.Default && _activeWindows.Count > 0)
             {
                 CloseActiveWindow();
             }
