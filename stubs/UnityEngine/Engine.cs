@@ -8,6 +8,7 @@
 //   Engine.Step()                      one frame of 1/60 game second
 //   Engine.Tap()                       a touch: Input.GetMouseButtonDown(0) is true in the next frame
 //   Engine.ApplicationPause(bool)      sends OnApplicationPause to every live script
+//   Engine.Guard(action)               runs game code, logging what it throws as Unity does
 //   Engine.Log / Engine.Printed        every line the game and the stand-ins printed
 using System;
 using System.Collections;
@@ -287,7 +288,8 @@ namespace UnityEngine
             return found;
         }
 
-        internal static void Guard(Action action)
+        /// <summary>Runs a script's code as Unity does: what it throws is logged, not raised.</summary>
+        public static void Guard(Action action)
         {
             try { action(); }
             catch (Exception e)

@@ -62,7 +62,10 @@ namespace UnityEngine
         }
     }
 
-    public class ScriptableObject : Object { }
+    public class ScriptableObject : Object
+    {
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)Activator.CreateInstance(typeof(T), true); }
+    }
 
     public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 

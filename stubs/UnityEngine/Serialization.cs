@@ -20,11 +20,11 @@ namespace UnityEngine
         internal static List<FieldInfo> Fields(Type type)
         {
             List<FieldInfo> fields = new List<FieldInfo>();
-            for (Type t = type; t != null && t != typeof(object) && !IsEngineType(t); t = t.BaseType)
+            for (Type t = type; t != null && t != typeof(object) && !(IsEngineType(t) && typeof(Object).IsAssignableFrom(t)); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(Declared))
                 {
-                    bool marked = f.IsPublic || f.IsDefined(typeof(SerializeField), false);
+                    bool marked = f.IsPublic || (f.IsDefined(typeof(SerializeField), false) && !IsEngineType(t));
                     if (marked && !f.IsInitOnly && !f.IsNotSerialized && Serializable(f.FieldType)) fields.Add(f);
                 }
             }
