@@ -70,9 +70,7 @@ namespace QuavaRa
             _pauseMenu.OnSkipLevel += OnSkipLevel;
             _pauseMenu.OnGameReplay += OnReplayGame;
             _completeMenu.OnGameRestart += OnRestartGame;
-            // The ad-hide event calls RestartLevel directly, not OnInterstitialAdHide, so the
-            // _isPaused check is not applied to this event.
-            PluginsManager.Instance.OnInterstitialAdHide += RestartLevel;
+            PluginsManager.Instance.OnInterstitialAdHide += OnInterstitialAdHide;
             _gems = new List<Gem>();
             LoadLevel(GameManager.Instance.WorldScene, GameManager.Instance.LevelNumber);
         }
@@ -86,7 +84,7 @@ namespace QuavaRa
             _pauseMenu.OnSkipLevel -= OnSkipLevel;
             _pauseMenu.OnGameReplay -= OnReplayGame;
             _completeMenu.OnGameRestart -= OnRestartGame;
-            PluginsManager.Instance.OnInterstitialAdHide -= RestartLevel;
+            PluginsManager.Instance.OnInterstitialAdHide -= OnInterstitialAdHide;
             // The portal and player events are added per brush during loading but removed only
             // once here. A level with two real portals or two characters would leave extra
             // subscriptions.
@@ -193,14 +191,14 @@ namespace QuavaRa
                         gem.Active = true;
                         gem.transform.parent = transform;
                         gem.Position = brushData.Position.ToVector2() - _camera.Center;
-                        gem.OnPickedUp += OnPlayerCollectedGem;
                         gem.IsFake = brushData.IsFake;
                         _gems.Add(gem);
 
-                        // Fake gems are placed and still raise pickup events, but they are left
-                        // out of the total shown as collected/total.
+                        // Fake gems are placed but neither counted in the total shown as
+                        // collected/total nor as collected when picked up.
                         if (!gem.IsFake)
                         {
+                            gem.OnPickedUp += OnPlayerCollectedGem;
                             _totalGems++;
                         }
 
@@ -729,7 +727,7 @@ namespace QuavaRa
 
                 if (!GameManager.Instance.IsAchievementUnlocked(GameManager.Instance.WorldAchievementId))
                 {
-                    GameManager.Instance.IncrementAchievement(GameManager.Instance.WorldAchievementId, _completeMenu.LevelToLoad, null);
+                    GameManager.Instance.IncrementAchievement(GameManager.Instance.WorldAchievementId, GameManager.Instance.LevelNumber + 1, null);
                 }
 
                 if (!GameManager.Instance.IsAchievementUnlocked(GameManager.Instance.WorldCoinsAchievementId))

@@ -457,17 +457,16 @@ namespace QuavaRa
                 {
                     // A drop adds the difference to CoinsSpent, so going from 100 to 40 adds 60.
                     _playerData.CoinsSpent += _playerData.Coins - value;
-                    SingletonMonoBehaviour<GameManager>.Instance.SyncPlayerData();
 
                     if (!SingletonMonoBehaviour<GameManager>.Instance.IsAchievementUnlocked("NoMoney"))
                         SingletonMonoBehaviour<GameManager>.Instance.IncrementAchievement("NoMoney", _playerData.CoinsSpent);
                 }
 
-                // The assignment is kept in memory only and is not written to disk here; a
-                // negative value is stored as 0.
+                // The new total is saved with the change; a negative value is stored as 0.
                 _playerData.Coins = value;
                 if (_playerData.Coins < 0)
                     _playerData.Coins = 0;
+                SyncPlayerData();
             }
         }
 

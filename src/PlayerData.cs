@@ -24,8 +24,6 @@ namespace QuavaRa {
 		/// </summary>
 		public PlayerData () {
 			_selectedCharacter = Character.Slime;
-			// Under default Json.NET settings, loaded items are added to this existing list
-			// instead of replacing it. For example, a saved [0, 2] gives [0, 0, 2].
 			_unlockedCharacters = new List<int> {0};
 			_coins = 0;
 			_unlockedAchievements = new List<string> ();
@@ -45,7 +43,7 @@ namespace QuavaRa {
 			set { _selectedCharacter = value; }
 		}
 
-		[ JsonProperty ("unlockedCharacters") ]
+		[ JsonProperty ("unlockedCharacters", ObjectCreationHandling = ObjectCreationHandling.Replace) ]
 		public List<int> UnlockedCharacters {
 			get { return _unlockedCharacters; }
 			set { _unlockedCharacters = value; }

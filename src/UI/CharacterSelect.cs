@@ -78,8 +78,7 @@ namespace QuavaRa.UI
 
             _coinsFrame.OnShopOpen += OnShopOpened;
 
-            // Listeners are added on every Open and never removed here, so repeated opens stack
-            // handlers; the selected-index guard in OnCharacterItemClicked absorbs the repeats.
+            // The listener of an earlier Open is removed, so each item keeps one.
             for (int i = 0; i < _characters.Count; i++)
             {
                 CharacterItem item = _characters[i];
@@ -91,6 +90,7 @@ namespace QuavaRa.UI
                 UnityEngine.Events.UnityAction action = () => {
                     OnCharacterItemClicked(item.Index);
                 };
+                item.RemoveAllListeners();
                 item.AddListener(action);
             }
 

@@ -92,8 +92,8 @@ namespace QuavaRa.UI
                     // Capture value.
                     UnityEngine.Events.UnityAction action = () => { OnLevelSelectButtonClicked(item.Index); };
 
-                    // Listeners are added on every Open and never removed here, so reopening the
-                    // window stacks extra handlers on each item.
+                    // The listener of an earlier Open is removed, so each item keeps one.
+                    item.RemoveAllListeners();
                     item.AddListener(action);
                 }
             }
