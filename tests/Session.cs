@@ -98,6 +98,17 @@ namespace Tests
             return ResourcesUtility.LoadDataFromBson<T>(name, "dat");
         }
 
+        /// <summary>A serialized field of a game object, as the inspector shows it.</summary>
+        public static T Field<T>(object target, string name)
+        {
+            for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+            {
+                System.Reflection.FieldInfo f = t.GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+                if (f != null) return (T)f.GetValue(target);
+            }
+            throw new XunitException("no field " + name);
+        }
+
         public static string Wait(int frames)
         {
             return "wait " + (frames / 60.0).ToString(System.Globalization.CultureInfo.InvariantCulture);

@@ -46,8 +46,10 @@ namespace UnityEngine
 
         public static void Reset(string dataPath)
         {
-            foreach (GameObject go in Objects.ToList())
-                DestroyNow(go);
+            // A script's OnDestroy may make an object anew (a singleton's Instance); it goes too.
+            for (int pass = 0; pass < 10 && Objects.Count > 0; pass++)
+                foreach (GameObject go in Objects.ToList())
+                    DestroyNow(go);
             Objects.Clear();
             Coroutines.Clear();
             PendingDestroy.Clear();
