@@ -151,7 +151,7 @@ namespace Tests
                 s.OpenLevel(0, 0);
                 s.Run("click SystemPopup OnCancelButtonClicked");
                 s.WaitUntil(() => s.Hero.IsRunning);
-                s.Run("click HUDMenu OnPauseButtonClicked");
+                s.Run("wait 0.5", "click HUDMenu OnPauseButtonClicked");
                 Assert.Equal("PauseMenu", s.Top);
                 Assert.Equal(0f, Time.timeScale);
 
