@@ -14,51 +14,55 @@ namespace Heyzap
         public static void ShowMediationTestSuite() { Engine.Log("Heyzap mediation test suite"); }
     }
 
-    public static class HZInterstitialAd
+    /// <summary>One ad placement: fetched or not, and the listener its display reports to.</summary>
+    internal sealed class AdUnit
     {
-        public delegate void AdDisplayListener(string adState, string adTag);
-        static AdDisplayListener listener;
-        static bool available;
+        readonly string kind;
+        readonly bool rewarded;
+        internal Action<string, string> listener;
+        internal bool available;
 
-        internal static void Reset() { listener = null; available = false; }
-        public static void SetDisplayListener(AdDisplayListener displayListener) { listener = displayListener; }
-        public static void Fetch() { available = true; }
-        public static bool IsAvailable() { return available; }
-
-        public static void Show()
+        internal AdUnit(string kind, bool rewarded)
         {
-            Engine.Log("Heyzap interstitial " + (available ? "shown" : "failed"));
+            this.kind = kind;
+            this.rewarded = rewarded;
+        }
+
+        internal void Show()
+        {
+            Engine.Log("Heyzap " + kind + " " + (available ? "shown" : "failed"));
             bool had = available;
             available = false;
             if (listener == null) return;
             if (!had) { listener("failed", null); return; }
             listener("show", null);
+            if (rewarded) listener("incentivized_result_complete", null);
             listener("hide", null);
         }
+    }
+
+    public static class HZInterstitialAd
+    {
+        public delegate void AdDisplayListener(string adState, string adTag);
+        static readonly AdUnit unit = new AdUnit("interstitial", false);
+
+        internal static void Reset() { unit.listener = null; unit.available = false; }
+        public static void SetDisplayListener(AdDisplayListener displayListener) { unit.listener = displayListener.Invoke; }
+        public static void Fetch() { unit.available = true; }
+        public static bool IsAvailable() { return unit.available; }
+        public static void Show() { unit.Show(); }
     }
 
     public static class HZIncentivizedAd
     {
         public delegate void AdDisplayListener(string adState, string adTag);
-        static AdDisplayListener listener;
-        static bool available;
+        static readonly AdUnit unit = new AdUnit("rewarded video", true);
 
-        internal static void Reset() { listener = null; available = false; }
-        public static void SetDisplayListener(AdDisplayListener displayListener) { listener = displayListener; }
-        public static void Fetch() { available = true; }
-        public static bool IsAvailable() { return available; }
-
-        public static void Show()
-        {
-            Engine.Log("Heyzap rewarded video " + (available ? "shown" : "failed"));
-            bool had = available;
-            available = false;
-            if (listener == null) return;
-            if (!had) { listener("failed", null); return; }
-            listener("show", null);
-            listener("incentivized_result_complete", null);
-            listener("hide", null);
-        }
+        internal static void Reset() { unit.listener = null; unit.available = false; }
+        public static void SetDisplayListener(AdDisplayListener displayListener) { unit.listener = displayListener.Invoke; }
+        public static void Fetch() { unit.available = true; }
+        public static bool IsAvailable() { return unit.available; }
+        public static void Show() { unit.Show(); }
     }
 }
 

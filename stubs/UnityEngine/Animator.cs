@@ -90,7 +90,11 @@ namespace UnityEngine
 
         internal void Tick()
         {
-            if (controller == null || controller.states.Count == 0) return;
+            if (controller == null || controller.states.Count == 0)
+            {
+                pending.Clear();
+                return;
+            }
             if (current == null) Enter(controller.states[0]);
 
             List<string> triggers = pending.ToList();

@@ -25,7 +25,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(Declared))
                 {
                     bool marked = f.IsPublic || (f.IsDefined(typeof(SerializeField), false) && !IsEngineType(t));
-                    if (marked && !f.IsInitOnly && !f.IsNotSerialized && Serializable(f.FieldType)) fields.Add(f);
+                    if (marked && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && Serializable(f.FieldType)) fields.Add(f);
                 }
             }
             return fields;
