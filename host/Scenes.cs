@@ -177,6 +177,9 @@ namespace Host
             Make.Set(complete, "_videoShareButton", Make.Add<VideoShareButton>(complete.transform, "videoShareButton", "{_animationInterval:0.5}"));
 
             Tutorial tutorial = Make.Window<Tutorial>(ui, WindowMode.Overlay, "{_sortingLayerName:'UI',_orderInLayer:5}", "_camera", camera, "_canvas", canvas);
+            // An invisible graphic over the screen takes the tap that moves the tutorial on.
+            tutorial.gameObject.AddComponent<EmptyGraphic>();
+            tutorial.gameObject.AddComponent<Button>().onClick.AddListener(tutorial.OnContinueTapped);
             Hint hint = Make.Add<Hint>(tutorial.transform, "hint", "{_offset:20,_arrowAnimationTime:0.5,_arrowAnimationOffset:10}");
             Make.Get<RectTransform>(hint, "_title").gameObject.AddComponent<Text>();
             BlinkingLabel tapTo = Make.Add<BlinkingLabel>(tutorial.transform, "tapToLabel");

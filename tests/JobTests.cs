@@ -350,7 +350,7 @@ namespace Tests
                 s.WaitUntil(() => s.Top == "Tutorial");
                 Assert.Contains("Collect gems for a bigger reward.", s.Run("show"));
                 Assert.Contains("Spikes kill. Jump over them!", s.Run("click Tutorial OnContinueTapped"));
-                s.Run("click Tutorial OnContinueTapped", "click Tutorial OnContinueTapped");
+                s.Run("click Tutorial OnContinueTapped", "press Tutorial");
                 Assert.Equal(0, GameSettings.TutorialPhase);
                 Assert.Contains("Tap to jump", s.Run("click Tutorial OnContinueTapped"));
                 Assert.Equal(1, GameSettings.TutorialPhase);
