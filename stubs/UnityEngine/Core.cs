@@ -15,10 +15,8 @@ namespace UnityEngine
     {
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
         public static float time { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static int frameCount { get { return Engine.FrameCount; } }
 
         internal static void Advance()
         {
@@ -176,12 +174,9 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             request = Task.Run(() => Client.GetStringAsync(url));
         }
 
-        public string url { get; private set; }
-        public bool isDone { get { return request.IsCompleted; } }
         public override bool keepWaiting { get { Finish(); return false; } }
 
         public string text

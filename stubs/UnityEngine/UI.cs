@@ -117,7 +117,7 @@ namespace UnityEngine.UI
 
     public struct ColorBlock
     {
-        public Color normalColor, highlightedColor, pressedColor, disabledColor;
+        public Color pressedColor;
     }
 
     [RequireComponent(typeof(RectTransform))]
