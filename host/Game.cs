@@ -66,18 +66,17 @@ namespace Host
                     Engine.Guard(() => method.Invoke(target, values));
                     break;
                 case "press":
-                    Component pressed = Find(args[0]);
-                    IPointerClickHandler handler = pressed == null ? null : pressed.GetComponentInChildren<IPointerClickHandler>();
+                    IPointerClickHandler handler = Child<IPointerClickHandler>(args[0]);
                     if (handler == null) return "nothing to press on " + args[0];
                     handler.OnPointerClick(new PointerEventData(EventSystem.current));
                     break;
                 case "slide":
-                    Slider slider = Find(args[0]) == null ? null : Find(args[0]).GetComponentInChildren<Slider>();
+                    Slider slider = Child<Slider>(args[0]);
                     if (slider == null) return "no slider on " + args[0];
                     slider.value = float.Parse(args[1], CultureInfo.InvariantCulture);
                     break;
                 case "toggle":
-                    Toggle toggle = Find(args[0]) == null ? null : Find(args[0]).GetComponentInChildren<Toggle>();
+                    Toggle toggle = Child<Toggle>(args[0]);
                     if (toggle == null) return "no toggle on " + args[0];
                     toggle.isOn = !toggle.isOn;
                     break;
@@ -108,6 +107,13 @@ namespace Host
             string[] parts = spec.Split('#');
             int index = parts.Length > 1 ? int.Parse(parts[1]) : 0;
             return Object.FindObjectsOfType<Component>().Where(c => c.GetType().Name == parts[0]).Skip(index).FirstOrDefault();
+        }
+
+        /// <summary>The first T on the object named by spec or below it.</summary>
+        static T Child<T>(string spec) where T : class
+        {
+            Component target = Find(spec);
+            return target == null ? null : target.GetComponentInChildren<T>();
         }
 
         static object Convert(string text, Type type)

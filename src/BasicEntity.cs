@@ -46,7 +46,7 @@ namespace QuavaRa
             set { transform.rotation = Quaternion.Euler(0, 0, value); }
         }
 
-        private SpriteRenderer SpriteRenderer
+        protected SpriteRenderer SpriteRenderer
         {
             get
             {

@@ -11,14 +11,13 @@ namespace QuavaRa
     public class Platform : BasicEntity
     {
         private BoxCollider2D _collider2D;
-        private SpriteRenderer _spriteRenderer;
 
         public Sprite Sprite
         {
-            get { return _spriteRenderer.sprite; }
+            get { return SpriteRenderer.sprite; }
             set
             {
-                _spriteRenderer.sprite = value;
+                SpriteRenderer.sprite = value;
                 _collider2D.size = value.bounds.size;
             }
         }
@@ -28,7 +27,6 @@ namespace QuavaRa
             base.Awake();
 
             _collider2D = GetComponent<BoxCollider2D>();
-            _spriteRenderer = GetComponent<SpriteRenderer>();
         }
 
         protected override void Start()
