@@ -74,8 +74,8 @@ namespace Host
                 RuntimeAnimatorController c = Controller(character.ToString());
                 c.State("Idle", 1f, true);
                 c.State("Run", 0.5f, true, null, ScriptableObject.CreateInstance<RunSound>());
-                c.State("Jump", 0.5f, false, "Run", ScriptableObject.CreateInstance<JumpSound>());
-                c.State("Land", 0.2f, false, "Run", ScriptableObject.CreateInstance<LandSound>());
+                c.State("Jump", 0.5f, false, null, ScriptableObject.CreateInstance<JumpSound>()).When("IsGrounded", false, "Run");
+                c.State("Land", 0.2f, false, "Run", ScriptableObject.CreateInstance<LandSound>()).When("IsGrounded", true, "Jump", "DoubleJump");
                 foreach (GameScenes world in new[] { GameScenes.Forest, GameScenes.Castle, GameScenes.Cave })
                 {
                     c.State(world + "Appear", 0.5f, false, "Run", Make.Set(ScriptableObject.CreateInstance<AppearSound>(), "_soundName", character + "Appear"))
@@ -87,7 +87,7 @@ namespace Host
                     .clip.Event(0f, "OnDeathAnimationStarted").Event(1f, "OnDeathAnimationFinished");
                 c.State("Blink", 0.3f, false, "Run", ScriptableObject.CreateInstance<BlinkSound>())
                     .clip.Event(0f, "OnBlinkAnimationStarted").Event(0.5f, "OnBlinkAnimationHalfPassed").Event(1f, "OnBlinkAnimationFinished");
-                c.State("DoubleJump", 0.3f, false, "Run", ScriptableObject.CreateInstance<DoubleJumpSound>());
+                c.State("DoubleJump", 0.3f, false, null, ScriptableObject.CreateInstance<DoubleJumpSound>());
             }
 
             RuntimeAnimatorController portal = Controller("Portal");

@@ -99,6 +99,8 @@ namespace Tests
 
                 HUDMenu hud = s.Window<HUDMenu>();
                 Assert.Equal("2/2", hud.GemLabel.text);
+                string played = string.Join(",", Engine.Printed.Where(l => l.StartsWith("Sound Sounds/Slime")).Select(l => l.Split(' ')[1]));
+                Assert.Contains("Sounds/SlimeRun,Sounds/SlimeJump,Sounds/SlimeLand,Sounds/SlimeRun", played);
                 CompleteMenu complete = s.Window<CompleteMenu>();
                 Assert.Equal((10 + 1 - 1) * (2 + 1), complete.Result);
                 Assert.Equal(30, GameManager.Instance.PlayerCoins);
@@ -246,6 +248,7 @@ namespace Tests
                         s.Run("click CompleteMenu OnNextButtonClicked", "wait 2.5");
                 }
                 Assert.Equal(4, GameManager.Instance.LevelNumber);
+                Assert.Equal(2, s.Printed("Sound Sounds/SlimeGravity"));
                 s.Win(0, 4);
 
                 Assert.Equal(SystemPopupType.BrainUnlocked, s.Window<SystemPopup>().Type);

@@ -2,7 +2,8 @@
 // controller is a list of states, each with a clip (length, looping, events at normalized times)
 // and its StateMachineBehaviours. A trigger or Play enters the state of that name on the next
 // animator update; the clip's events then fire through SendMessage as game time passes. A state
-// may name the state that follows when its clip ends (Unity's exit-time transition).
+// may name the state that follows when its clip ends (Unity's exit-time transition), and may be
+// entered from named states when a bool parameter has a given value (a conditioned transition).
 using System.Collections.Generic;
 using System.Linq;
 
@@ -27,6 +28,18 @@ namespace UnityEngine
         public AnimationClip clip;
         public string next;
         public List<StateMachineBehaviour> behaviours = new List<StateMachineBehaviour>();
+        public string[] from = new string[0];
+        public string parameter;
+        public bool value;
+
+        /// <summary>Entered from any of the named states when the bool parameter has the value.</summary>
+        public AnimatorState When(string parameter, bool value, params string[] from)
+        {
+            this.parameter = parameter;
+            this.value = value;
+            this.from = from;
+            return this;
+        }
     }
 
     public class RuntimeAnimatorController : Object
@@ -104,6 +117,8 @@ namespace UnityEngine
                 AnimatorState state = controller.states.FirstOrDefault(s => s.name == trigger);
                 if (state != null) Enter(state);
             }
+            AnimatorState conditioned = controller.states.FirstOrDefault(s => s.from.Contains(current.name) && GetBool(s.parameter) == s.value);
+            if (conditioned != null) Enter(conditioned);
 
             AnimationClip clip = current.clip;
             float from = stateTime;
