@@ -313,6 +313,14 @@ namespace Tests
                 Assert.Equal(600, GameManager.Instance.PlayerCoins);
                 Assert.Equal(1800 - 2, PluginsManager.Instance.RewardedVideoCooldown);
                 Assert.Equal("29:58", Session.Field<RewardedVideoButton>(s.Window<Shop>(), "_freeCoinsButton").Text);
+
+                s.Run("pause");
+                s.Relaunch();
+                s.ToMenu();
+                s.Run("click MainMenu OnShopButtonClicked");
+                Assert.Equal(1, s.Printed("Notifications cancelled"));
+                Assert.Equal(0, GameSettings.RewardedVideoCooldown);
+                Assert.StartsWith("29:5", Session.Field<RewardedVideoButton>(s.Window<Shop>(), "_freeCoinsButton").Text);
             }
         }
 

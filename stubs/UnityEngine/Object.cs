@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (not Unity itself): objects, components, scripts and their
-// lifecycle (Awake, Start, Update, LateUpdate, OnDestroy), as Unity runs them.
+// lifecycle (Awake, OnApplicationPause(false), Start, Update, LateUpdate, OnDestroy), as Unity
+// runs them.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -218,6 +219,8 @@ namespace UnityEngine
             if (awoken) return;
             awoken = true;
             Engine.Call(this, "Awake");
+            // Unity sends OnApplicationPause(false) to each script just after its Awake.
+            Engine.Call(this, "OnApplicationPause", false);
         }
 
         public Coroutine StartCoroutine(IEnumerator routine)
