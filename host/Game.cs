@@ -24,9 +24,11 @@ namespace Host
         public const int Seed = 7;
         int reported;
 
-        public Game(string dataPath)
+        /// <summary>A link, when given, is the one that opened the app.</summary>
+        public Game(string dataPath, string link = null)
         {
             Engine.Reset(dataPath);
+            if (link != null) Facebook.Unity.FB.OpenAppLink(link);
             UnityEngine.Random.InitState(Seed);
             Assets.Register();
             Scenes.Register();
@@ -90,6 +92,8 @@ namespace Host
                     Engine.ApplicationPause(false);
                     break;
                 case "push":
+                    Engine.ApplicationPause(true);
+                    Engine.ApplicationPause(false);
                     OneSignal.Deliver(args[0], new Dictionary<string, object> { { "action", args[0] } });
                     break;
                 case "show":
@@ -125,9 +129,8 @@ namespace Host
         public static List<Window> OpenWindows()
         {
             UIManager manager = Object.FindObjectOfType<UIManager>();
-            if (manager == null) return new List<Window>();
-            Stack<Window> stack = (Stack<Window>)typeof(UIManager).GetField("_activeWindows", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
-            return stack.Reverse().ToList();
+            Stack<Window> stack = manager == null ? null : (Stack<Window>)typeof(UIManager).GetField("_activeWindows", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+            return stack == null ? new List<Window>() : stack.Reverse().ToList();
         }
 
         public string Report()

@@ -5,8 +5,8 @@ namespace QuavaRa
 {
     /// <summary>
     /// One live instance per type. Instance finds the scene's object, else makes one from the
-    /// prefab named by the type's [Prefab] attribute, else a new object; made ones are kept
-    /// across scene loads.
+    /// prefab named by the type's [Prefab] attribute, kept across scene loads, else a new
+    /// object that belongs to the scene.
     /// </summary>
     public class SingletonMonoBehaviour<T> : MonoBehaviour where T : MonoBehaviour
     {
@@ -29,6 +29,7 @@ namespace QuavaRa
                     {
                         go = Instantiate(prefab);
                         go.name = attribute.Name;
+                        DontDestroyOnLoad(go);
                     }
                     else
                     {
@@ -36,7 +37,6 @@ namespace QuavaRa
                         go.AddComponent<T>();
                     }
 
-                    DontDestroyOnLoad(go);
                     _instance = go.GetComponent<T>();
                 }
 

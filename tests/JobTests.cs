@@ -434,15 +434,34 @@ namespace Tests
         [Fact]
         public void ADeepLinkAndAPushWithTheShopActionOpenTheShop()
         {
-            using (Session s = new Session())
+            using (Session s = new Session("https://example.com/app?action=shop"))
             {
                 s.ToMenu();
+                Assert.Equal("Shop", s.Top);
+                s.Relaunch("https://example.com/app?action=shop");
+                s.ToMenu();
+                Assert.Equal("Shop", s.Top);
+                s.Relaunch("https://example.com/app?action=other");
+                s.ToMenu();
+                Assert.Equal("MainMenu", s.Top);
+
                 s.Run("link https://example.com/app?action=shop");
                 Assert.Equal("Shop", s.Top);
 
                 s.Run("click Shop OnBackButtonClicked", "push shop");
                 Assert.Equal("Shop", s.Top);
                 Assert.Equal(1, s.Printed("Analytics event category=System, action=PushOpen"));
+
+                // In Loading, which has no window manager, the push logs its failure as Unity would.
+                s.Run("click Shop OnBackButtonClicked", "click MainMenu OnPlayButtonClicked", "click WorldItem#0 OnWorldItemSelected", "press GridItem#0");
+                s.Game.Run("push shop");
+                s.Run("wait 2.5");
+                Assert.Equal(new[] { "HUDMenu", "SystemPopup" }, s.Windows);
+
+                s.Run("click SystemPopup OnCancelButtonClicked");
+                s.WaitUntil(() => s.Hero.IsRunning);
+                s.Run("push shop");
+                Assert.Equal(new[] { "HUDMenu", "PauseMenu", "Shop" }, s.Windows);
             }
         }
     }

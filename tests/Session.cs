@@ -31,9 +31,10 @@ namespace Tests
 
         public readonly string Data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
-        public Session()
+        /// <summary>A link, when given, is the one that launches the app.</summary>
+        public Session(string link = null)
         {
-            Game = new Game(Data);
+            Game = new Game(Data, link);
         }
 
         public Game Game { get; private set; }
@@ -51,10 +52,10 @@ namespace Tests
             return output;
         }
 
-        public void Relaunch()
+        public void Relaunch(string link = null)
         {
             Game.Quit();
-            Game = new Game(Data);
+            Game = new Game(Data, link);
         }
 
         /// <summary>How many printed lines begin with the text.</summary>
