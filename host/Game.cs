@@ -9,6 +9,7 @@ using QuavaRa.UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.UI.Extensions;
 using Object = UnityEngine.Object;
 
 namespace Host
@@ -81,6 +82,11 @@ namespace Host
                     Toggle toggle = Child<Toggle>(args[0]);
                     if (toggle == null) return "no toggle on " + args[0];
                     toggle.isOn = !toggle.isOn;
+                    break;
+                case "swipe":
+                    HorizontalScrollSnap scroller = Child<HorizontalScrollSnap>(args[0]);
+                    if (scroller == null) return "no paged scroller on " + args[0];
+                    scroller.ChangeScreen(int.Parse(args[1]));
                     break;
                 case "pause":
                 case "resume":

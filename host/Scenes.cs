@@ -75,7 +75,13 @@ namespace Host
             {
                 GameObject item = Make.Object(((GameScenes)(GameScenes.Forest + i)).ToString(), worlds.transform, true);
                 item.AddComponent<Button>();
-                worldItems.Add(Make.Setup(item.AddComponent<WorldItem>(), string.Format("{{_worldIndex:{0},_unlockPrice:{1}}}", (int)GameScenes.Forest + i, unlockPrices[i])));
+                // The unlock progress and the unlock button show only while the world is locked.
+                Transform locker = Make.Object("locker", item.transform, true).transform;
+                SkipLevelButton unlock = Make.Add<SkipLevelButton>(locker, "unlockButton");
+                WorldItem world = Make.Setup(item.AddComponent<WorldItem>(), string.Format("{{_worldIndex:{0},_unlockPrice:{1}}}", (int)GameScenes.Forest + i, unlockPrices[i]),
+                    "_locker", locker.gameObject, "_progressBar", Make.Add<ProgressBar>(locker, "progressBar"), "_progressLabel", Make.Add<Text>(locker, "progressLabel"), "_unlockButton", unlock);
+                Make.Get<Button>(unlock, "_button").onClick.AddListener(world.OnUnlockButtonClicked);
+                worldItems.Add(world);
             }
             Make.Set(worlds, "_items", worldItems);
 

@@ -59,9 +59,12 @@ namespace Tests
                 Assert.Equal("0", s.Find<WorldItem>(0).DeathText);
                 Assert.True(s.Find<WorldItem>(1).Locked);
 
-                s.Run("press WorldItem#1", "click SystemPopup OnOkButtonClicked");
+                s.Run("swipe WorldSelect 2");
+                Assert.Equal(1, s.Printed("Sound Sounds/PageChanged"));
+                s.Run("press SkipLevelButton#0", "click SystemPopup OnOkButtonClicked");
                 Assert.Equal(100, GameManager.Instance.PlayerCoins);
                 Assert.False(s.Find<WorldItem>(1).Locked);
+                Assert.DoesNotContain("Castle/locker", s.Run("show"));
                 Assert.False(s.Saved<WorldSaveData>("Castle").Locked);
                 Assert.Equal(100, s.Saved<PlayerData>("PlayerData").Coins);
             }
@@ -268,8 +271,10 @@ namespace Tests
             using (Session s = new Session())
             {
                 s.ToMenu();
-                s.Run("click MainMenu OnCharacterSelectButtonClicked", "click CharacterSelect OnBackButtonClicked",
-                    "click MainMenu OnCharacterSelectButtonClicked", "press CharacterItem#1");
+                s.Run("click MainMenu OnCharacterSelectButtonClicked", "click CharacterSelect OnBackButtonClicked", "click MainMenu OnCharacterSelectButtonClicked");
+                Assert.Contains("selectButton/label: Unlock", s.Run("swipe CharacterSelect 1"));
+                Assert.Equal(1, s.Printed("Sound Sounds/TankSlide"));
+                s.Run("click CharacterSelect OnSelectButtonClicked");
                 Assert.Equal("Shop", s.Top);
                 Assert.Equal(1, s.Printed("Sound Sounds/BagOfCoinsClicked"));
 
@@ -283,6 +288,7 @@ namespace Tests
                 Assert.Equal(Character.Bookface, s.Saved<PlayerData>("PlayerData").SelectedCharacter);
                 Assert.True(s.Find<CharacterItem>(1).IsSelected);
                 Assert.False(s.Find<CharacterItem>(0).IsSelected);
+                Assert.Contains("selectButton/label: Select", s.Run("swipe CharacterSelect 0"));
             }
         }
 
