@@ -371,6 +371,7 @@ namespace Tests
                 Assert.Equal(0, GameSettings.TutorialPhase);
                 Assert.Contains("Tap to jump", s.Run("click Tutorial OnContinueTapped"));
                 Assert.Equal(1, GameSettings.TutorialPhase);
+                s.Run("press Tutorial");
                 s.Win(0, 0);
                 Assert.DoesNotContain("Tutorial", s.Windows);
             }

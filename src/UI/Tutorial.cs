@@ -181,6 +181,7 @@ namespace QuavaRa.UI
                     RectTransform uiObject = _phase.UiObjects[_phaseIndex - _phase.GameObjects.Count - 1];
                     uiObject.SetParent(_uiObjectParent);
                     uiObject.gameObject.SetActive(_uiObjectWasActive);
+                    _uiObjectParent = null;
                 }
 
                 AudioManager.Instance.UnMuteCharacterSound();
