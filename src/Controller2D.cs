@@ -185,7 +185,7 @@ namespace QuavaRa
         /// </summary>
         public void BlinkAnimationStarted()
         {
-            _blinkOffset = _size.x * 1.5f;
+            _blinkOffset = _size.y * 1.5f;
             // This stores the gravity to use after the blink, already inverted, because the blink
             // lands the hero on the opposite side.
             _cachedGravity = _gravity * -1;

@@ -27,7 +27,7 @@ namespace QuavaRa
                 }
             }
             #else
-            if(Input.GetMouseButtonDown(0))
+            if(Input.GetMouseButtonDown(0) && !UIRaycaster.IsPointerOverUIObject())
             {
                 if(controller.IsGrounded)
                 {

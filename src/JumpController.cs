@@ -16,7 +16,7 @@ namespace QuavaRa
             #else
             if(Input.GetMouseButtonDown(0))
             {
-                if(controller.IsGrounded)
+                if(controller.IsGrounded && !UIRaycaster.IsPointerOverUIObject())
                     controller.Jump();
             }
             #endif

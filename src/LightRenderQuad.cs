@@ -39,5 +39,14 @@ namespace QuavaRa
             // unchanged.
             _material = renderer.material;
         }
+
+        /// <summary>
+        /// The copy made in Prepare is not freed with the object, so it is destroyed here.
+        /// </summary>
+        private void OnDestroy()
+        {
+            if (_material != null)
+                Destroy(_material);
+        }
     }
 }

@@ -445,6 +445,8 @@ namespace QuavaRa
 					ResourcesUtility.SaveDataToBson<RemoteData>(_remoteData, "RemoteData", "dat");
 				}
 			}
+
+			www.Dispose();
 		}
 
 		#endregion Sync

@@ -346,6 +346,9 @@ namespace Tests
                 Assert.Equal(1, s.Printed("WebView loads http://studio.example/privacy/"));
                 s.Run("click WebView OnDoneButtonClicked");
                 Assert.Equal("Settings", s.Top);
+                UIManager.Instance.ToggleWindow<Settings>();
+                UIManager.Instance.ToggleWindow<Settings>();
+                Assert.True(s.Window<Settings>().gameObject.activeSelf);
 
                 s.Relaunch();
                 s.ToMenu();
@@ -371,7 +374,9 @@ namespace Tests
                 Assert.Equal(0, GameSettings.TutorialPhase);
                 Assert.Contains("Tap to jump", s.Run("click Tutorial OnContinueTapped"));
                 Assert.Equal(1, GameSettings.TutorialPhase);
+                Vector2 strip = s.Window<Tutorial>().GetComponent<RectTransform>().offsetMax;
                 s.Run("press Tutorial");
+                Assert.Equal(strip, s.Window<Tutorial>().GetComponent<RectTransform>().offsetMax);
                 s.Win(0, 0);
                 Assert.DoesNotContain("Tutorial", s.Windows);
             }

@@ -58,10 +58,9 @@ namespace QuavaRa.UI
 			// The blink sequence runs once per label, and there are two labels, hence the factor
 			// of 2.
 			int blinkCharsCount = _blinkText.Length * 2;
-			// Integer division counts full steps only, e.g. 10 characters at 3 per step give 3
-			// steps although the loop below takes 4.
-			int developerCharsCount = _developerText.Length / _developerCharsPerTime;
-			int publisherCharsCount = _publisherText.Length / _publishCharsPerTime;
+			// Rounded up to the steps the loop below takes, e.g. 10 characters at 3 per step give 4.
+			int developerCharsCount = (_developerText.Length + _developerCharsPerTime - 1) / _developerCharsPerTime;
+			int publisherCharsCount = (_publisherText.Length + _publishCharsPerTime - 1) / _publishCharsPerTime;
 			int totalCharsCount = blinkCharsCount + developerCharsCount + publisherCharsCount;
 			// Seconds per step, e.g. (5 - 1) / 20 steps = 0.2.
 			float typeSpeed = (GameManager.Instance.SplashScreenTime - _delayAfterFinished) / totalCharsCount;

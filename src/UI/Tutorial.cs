@@ -174,14 +174,13 @@ namespace QuavaRa.UI
 
                 _hint.Prepare(_phase.ArrowDirections[_phaseIndex], _hintPositions[_phaseIndex], TUTORIAL_KEY + _controlType.ToString() + _phaseIndex, currentUiObject);
             }
-            else
+            else if (_phaseIndex == _phase.UiObjects.Count + _phase.GameObjects.Count)
             {
                 if (_uiObjectParent != null)
                 {
                     RectTransform uiObject = _phase.UiObjects[_phaseIndex - _phase.GameObjects.Count - 1];
                     uiObject.SetParent(_uiObjectParent);
                     uiObject.gameObject.SetActive(_uiObjectWasActive);
-                    _uiObjectParent = null;
                 }
 
                 AudioManager.Instance.UnMuteCharacterSound();
@@ -197,8 +196,8 @@ namespace QuavaRa.UI
                     OnCompleted();
             }
 
-            // Incremented after every tap, including the finish, so a tap after finishing reuses
-            // the finish branch.
+            // Incremented after every tap, including the finish, so a tap after finishing runs
+            // no branch.
             _phaseIndex++;
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace QuavaRa.UI
@@ -176,8 +177,8 @@ namespace QuavaRa.UI
         {
             if (window.gameObject.activeSelf)
             {
-                // Closing here skips the stack, so the window stays on the stack and a later
-                // OpenWindow sees it as already open.
+                // The window leaves the stack too, so a later OpenWindow opens it again.
+                _activeWindows = new Stack<Window>(_activeWindows.Where(w => w != window).Reverse());
                 CloseWindow(window);
             }
             else

@@ -45,7 +45,8 @@ namespace QuavaRa.UI
             this._icon.SetActive(true);
             this._reward.SetActive(false);
             // Started by name so StopCoroutine("RewardAnimation") can stop it. Setting Active
-            // again starts another loop.
+            // again first stops the running loop.
+            this.StopCoroutine("RewardAnimation");
             this.StartCoroutine("RewardAnimation");
             break;
           case VideoShareButton.ShareState.InActive:

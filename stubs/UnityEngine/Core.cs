@@ -198,6 +198,9 @@ namespace UnityEngine
             try { request.Wait(); } catch (AggregateException) { }
         }
 
+        /// <summary>Nothing native is held here: the answer is left to the garbage collector.</summary>
+        public void Dispose() { }
+
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s).Replace("%20", "+"); }
     }
 
