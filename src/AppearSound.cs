@@ -9,7 +9,7 @@ namespace QuavaRa
         override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             // It plays on every state entry, looping if the state loops.
-            SingletonMonoBehaviour<AudioManager>.Instance.PlayCharacterSound(_soundName, stateInfo.loop);
+            AudioManager.Instance.PlayCharacterSound(_soundName, stateInfo.loop);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace QuavaRa
 
         override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlayCharacterSound(_soundName, stateInfo.loop);
+            AudioManager.Instance.PlayCharacterSound(_soundName, stateInfo.loop);
         }
     }
 }

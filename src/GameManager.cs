@@ -380,19 +380,19 @@ namespace QuavaRa
 
             // Plugins and audio are initialised before the menu coroutine starts, because its
             // callback uses both.
-            SingletonMonoBehaviour<PluginsManager>.Instance.Init();
-            SingletonMonoBehaviour<AudioManager>.Instance.Init();
+            PluginsManager.Instance.Init();
+            AudioManager.Instance.Init();
 
             StartCoroutine(AsyncMenuLoading(() =>
             {
-                SingletonMonoBehaviour<AudioManager>.Instance.PlayMusic(ActiveScene);
+                AudioManager.Instance.PlayMusic(ActiveScene);
 
-                if(!SingletonMonoBehaviour<PluginsManager>.Instance.IsFirstLaunch)
-                    SingletonMonoBehaviour<PluginsManager>.Instance.ShowChartboostInterstitial();
+                if(!PluginsManager.Instance.IsFirstLaunch)
+                    PluginsManager.Instance.ShowChartboostInterstitial();
 
                 // Launches are counted only after a successful sign-in and only until EnterLab
                 // unlocks, so offline launches are not counted.
-                SingletonMonoBehaviour<PluginsManager>.Instance.AuthenticateAtGameService(success =>
+                PluginsManager.Instance.AuthenticateAtGameService(success =>
                 {
                     if (success && !IsAchievementUnlocked("EnterLab"))
                     {
@@ -444,22 +444,22 @@ namespace QuavaRa
                 // the new total as progress toward each coin achievement.
                 if (_playerData.Coins < value)
                 {
-                    if (!SingletonMonoBehaviour<GameManager>.Instance.IsAchievementUnlocked("EnoughCoin"))
-                        SingletonMonoBehaviour<GameManager>.Instance.IncrementAchievement("EnoughCoin", value);
+                    if (!IsAchievementUnlocked("EnoughCoin"))
+                        IncrementAchievement("EnoughCoin", value);
 
-                    if (!SingletonMonoBehaviour<GameManager>.Instance.IsAchievementUnlocked("HardCoin"))
-                        SingletonMonoBehaviour<GameManager>.Instance.IncrementAchievement("HardCoin", value);
+                    if (!IsAchievementUnlocked("HardCoin"))
+                        IncrementAchievement("HardCoin", value);
 
-                    if (!SingletonMonoBehaviour<GameManager>.Instance.IsAchievementUnlocked("PennyThoughts"))
-                        SingletonMonoBehaviour<GameManager>.Instance.IncrementAchievement("PennyThoughts", value);
+                    if (!IsAchievementUnlocked("PennyThoughts"))
+                        IncrementAchievement("PennyThoughts", value);
                 }
                 else
                 {
                     // A drop adds the difference to CoinsSpent, so going from 100 to 40 adds 60.
                     _playerData.CoinsSpent += _playerData.Coins - value;
 
-                    if (!SingletonMonoBehaviour<GameManager>.Instance.IsAchievementUnlocked("NoMoney"))
-                        SingletonMonoBehaviour<GameManager>.Instance.IncrementAchievement("NoMoney", _playerData.CoinsSpent);
+                    if (!IsAchievementUnlocked("NoMoney"))
+                        IncrementAchievement("NoMoney", _playerData.CoinsSpent);
                 }
 
                 // The new total is saved with the change; a negative value is stored as 0.
@@ -488,7 +488,7 @@ namespace QuavaRa
         /// </summary>
         public void UnlockWorld(GameScenes world)
         {
-            WorldSaveData data = SingletonMonoBehaviour<GameManager>.Instance.SaveData[world];
+            WorldSaveData data = SaveData[world];
             data.Locked = false;
             LevelCreator.ResourcesUtility.SaveDataToBson(data, world.ToString(), BINARY_EXTENSION);
         }
@@ -576,16 +576,16 @@ namespace QuavaRa
                 // twice depends on the collection type.
                 _playerData.UnlockedAchievements.Add(id);
                 SyncPlayerData();
-                SingletonMonoBehaviour<PluginsManager>.Instance.LogEvent(new AnalyticsEvent() { Category = "Game", Action = "AchievementUnlocked", Label = id });
+                PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Game", Action = "AchievementUnlocked", Label = id });
             }
 
-            SingletonMonoBehaviour<PluginsManager>.Instance.IncrementAchievement(achievement.GsId, progress * 100, callback);
+            PluginsManager.Instance.IncrementAchievement(achievement.GsId, progress * 100, callback);
         }
 
         public void ReportScore(string id, int score, Action<bool> callback = null)
         {
             Leaderboard leaderboard = GetLeaderboardByid(id);
-            SingletonMonoBehaviour<PluginsManager>.Instance.ReportScore(leaderboard.GsId, score, callback);
+            PluginsManager.Instance.ReportScore(leaderboard.GsId, score, callback);
         }
         #endregion Game Centerizer
 
@@ -605,13 +605,13 @@ namespace QuavaRa
         {
             // The shop waits until the splash scene is gone so that a deep link at launch opens it
             // in the menu.
-            while (Application.isShowingSplashScreen || SingletonMonoBehaviour<GameManager>.Instance.ActiveScene == GameScenes.SplashScreen)
+            while (Application.isShowingSplashScreen || ActiveScene == GameScenes.SplashScreen)
                 yield return null;
 
             // Waiting for the end of frame lets the new scene's UI finish initialising before the
             // window opens.
             yield return new WaitForEndOfFrame();
-            SingletonMonoBehaviour<UIManager>.Instance.OpenWindow(SingletonMonoBehaviour<UIManager>.Instance.GetWindow<Shop>());
+            UIManager.Instance.OpenWindow(UIManager.Instance.GetWindow<Shop>());
         }
         #endregion MyCustomFrame
     }

@@ -15,7 +15,7 @@ namespace QuavaRa
         override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             // The sound name is the prefix followed by the postfix; a null part joins as empty.
-            SingletonMonoBehaviour<AudioManager>.Instance.PlayCharacterSound(_soundNamePrefix + _soundNamePostfix, stateInfo.loop);
+            AudioManager.Instance.PlayCharacterSound(_soundNamePrefix + _soundNamePostfix, stateInfo.loop);
         }
 
         override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)

@@ -326,7 +326,7 @@ namespace QuavaRa
 
         void OnApplicationPause(bool pause)
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PauseMusic(pause);
+            AudioManager.Instance.PauseMusic(pause);
 
             if (pause)
             {
@@ -619,11 +619,11 @@ namespace QuavaRa
                 {
                     case "show":
                         _didShowedInterstitial = true;
-                        SingletonMonoBehaviour<AudioManager>.Instance.PauseMusic(true);
+                        AudioManager.Instance.PauseMusic(true);
                         break;
 
                     case "hide":
-                        SingletonMonoBehaviour<AudioManager>.Instance.PauseMusic(false);
+                        AudioManager.Instance.PauseMusic(false);
 
                         if (OnInterstitialAdHide != null)
                         {
@@ -668,11 +668,11 @@ namespace QuavaRa
                 switch (adState)
                 {
                     case "show":
-                        SingletonMonoBehaviour<AudioManager>.Instance.PauseMusic(true);
+                        AudioManager.Instance.PauseMusic(true);
                         break;
 
                     case "hide":
-                        SingletonMonoBehaviour<AudioManager>.Instance.PauseMusic(false);
+                        AudioManager.Instance.PauseMusic(false);
                         HZIncentivizedAd.Fetch();
                         break;
 

@@ -10,14 +10,14 @@ namespace QuavaRa
 
         override public void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
-            SingletonMonoBehaviour<AudioManager>.Instance.PlayCharacterSound(_soundName, stateInfo.loop);
+            AudioManager.Instance.PlayCharacterSound(_soundName, stateInfo.loop);
         }
 
         override public void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
         {
             // Run is the only state here that stops the character sound on exit, ending a run
             // sound started with loop set.
-            SingletonMonoBehaviour<AudioManager>.Instance.StopCharacterSound();
+            AudioManager.Instance.StopCharacterSound();
         }
     }
 }
