@@ -372,14 +372,14 @@ namespace QuavaRa
             GameManager.Instance.PlayerData.SkippedLevelsCount++;
             GameManager.Instance.SyncPlayerData();
 
-            if (!GameManager.Instance.IsAchievementUnlocked("Hacker"))
+            if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.HACKER))
             {
-                GameManager.Instance.IncrementAchievement("Hacker", GameManager.Instance.PlayerData.SkippedLevelsCount, null);
+                GameManager.Instance.IncrementAchievement(Constants.AchievementId.HACKER, GameManager.Instance.PlayerData.SkippedLevelsCount, null);
             }
 
-            if (!GameManager.Instance.IsAchievementUnlocked("DontSkip"))
+            if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.DONT_SKIP))
             {
-                GameManager.Instance.IncrementAchievement("DontSkip", GameManager.Instance.PlayerData.SkippedLevelsCount, null);
+                GameManager.Instance.IncrementAchievement(Constants.AchievementId.DONT_SKIP, GameManager.Instance.PlayerData.SkippedLevelsCount, null);
             }
         }
 
@@ -439,13 +439,13 @@ namespace QuavaRa
 
             // Only one of the two death achievements is advanced per death, and BetterDead is
             // tried first.
-            if (!GameManager.Instance.IsAchievementUnlocked("BetterDead") && DeathCount >= GameManager.Instance.GetAchievementById("BetterDead").TargetCount)
+            if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.BETTER_DEAD) && DeathCount >= GameManager.Instance.GetAchievementById(Constants.AchievementId.BETTER_DEAD).TargetCount)
             {
-                GameManager.Instance.IncrementAchievement("BetterDead", DeathCount, null);
+                GameManager.Instance.IncrementAchievement(Constants.AchievementId.BETTER_DEAD, DeathCount, null);
             }
-            else if (!GameManager.Instance.IsAchievementUnlocked("Ouch") && DeathCount >= GameManager.Instance.GetAchievementById("Ouch").TargetCount)
+            else if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.OUCH) && DeathCount >= GameManager.Instance.GetAchievementById(Constants.AchievementId.OUCH).TargetCount)
             {
-                GameManager.Instance.IncrementAchievement("Ouch", DeathCount, null);
+                GameManager.Instance.IncrementAchievement(Constants.AchievementId.OUCH, DeathCount, null);
             }
         }
 
@@ -545,7 +545,7 @@ namespace QuavaRa
 
                 // A tutorial window still open at the portal is closed before the complete menu
                 // opens on top.
-                if (GameSettings.TutorialPhase < 5 && UIManager.Instance.IsWindowOpen(UIManager.Instance.GetWindow<Tutorial>()))
+                if (GameSettings.TutorialPhase < Constants.TutorialPhasesTotal && UIManager.Instance.IsWindowOpen(UIManager.Instance.GetWindow<Tutorial>()))
                 {
                     UIManager.Instance.CloseActiveWindow();
                 }
@@ -595,7 +595,7 @@ namespace QuavaRa
                         GameManager.Instance.CompleteWorld(GameManager.Instance.WorldScene);
                         PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                         {
-                            Category = "Game",
+                            Category = Constants.Category.Game,
                             Action = "WorldCompleted",
                             Label = string.Format("{0}", GameManager.Instance.WorldIndex),
                             Deaths = worldSaveData.Deaths.ToString(),
@@ -623,7 +623,7 @@ namespace QuavaRa
                         {
                             PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                             {
-                                Category = "Characters",
+                                Category = Constants.Category.Characters,
                                 Action = "CharacterUnlock",
                                 Label = GameManager.Instance.CharacterIndex.ToString(),
                                 Value = 0
@@ -652,7 +652,7 @@ namespace QuavaRa
                         {
                             PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                             {
-                                Category = "Game",
+                                Category = Constants.Category.Game,
                                 Action = "GameCompleted"
                             });
                         };
@@ -685,7 +685,7 @@ namespace QuavaRa
                             _completeMenu.NewWorldUnlocked = true;
                             PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                             {
-                                Category = "Game",
+                                Category = Constants.Category.Game,
                                 Action = "WorldUnlockPass",
                                 Label = string.Format("{0}", (GameScenes)(_completeMenu.WorldToLoad + 1))
                             });
@@ -712,7 +712,7 @@ namespace QuavaRa
 
                 PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                 {
-                    Category = "Game",
+                    Category = Constants.Category.Game,
                     Action = "LevelCompleted",
                     Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber),
                     Value = levelReward,
@@ -746,23 +746,23 @@ namespace QuavaRa
                             switch (GameManager.Instance.LevelNumber)
                             {
                                 case 19:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("ItalianPlumber"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.ITALIAN_PLUMBER))
                                     {
-                                        GameManager.Instance.IncrementAchievement("ItalianPlumber", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.ITALIAN_PLUMBER, 1f, null);
                                     }
 
                                     break;
                                 case 36:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("NoKnock"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.NO_KNOCK))
                                     {
-                                        GameManager.Instance.IncrementAchievement("NoKnock", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.NO_KNOCK, 1f, null);
                                     }
 
                                     break;
                                 case 59:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("LuxTown"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.LUX_TOWN))
                                     {
-                                        GameManager.Instance.IncrementAchievement("LuxTown", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.LUX_TOWN, 1f, null);
                                     }
 
                                     break;
@@ -773,23 +773,23 @@ namespace QuavaRa
                             switch (GameManager.Instance.LevelNumber)
                             {
                                 case 23:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("NoCavities"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.NO_CAVITIES))
                                     {
-                                        GameManager.Instance.IncrementAchievement("NoCavities", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.NO_CAVITIES, 1f, null);
                                     }
 
                                     break;
                                 case 31:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("GreedGood"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.GREED_GOOD))
                                     {
-                                        GameManager.Instance.IncrementAchievement("GreedGood", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.GREED_GOOD, 1f, null);
                                     }
 
                                     break;
                                 case 59:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("GetDog"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.GET_DOG))
                                     {
-                                        GameManager.Instance.IncrementAchievement("GetDog", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.GET_DOG, 1f, null);
                                     }
 
                                     break;
@@ -800,23 +800,23 @@ namespace QuavaRa
                             switch (GameManager.Instance.LevelNumber)
                             {
                                 case 16:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("FinalEcho"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.FINAL_ECHO))
                                     {
-                                        GameManager.Instance.IncrementAchievement("FinalEcho", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.FINAL_ECHO, 1f, null);
                                     }
 
                                     break;
                                 case 40:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("ComplexMind"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.COMPLEX_MIND))
                                     {
-                                        GameManager.Instance.IncrementAchievement("ComplexMind", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.COMPLEX_MIND, 1f, null);
                                     }
 
                                     break;
                                 case 59:
-                                    if (!GameManager.Instance.IsAchievementUnlocked("NoOne"))
+                                    if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.NO_ONE))
                                     {
-                                        GameManager.Instance.IncrementAchievement("NoOne", 1f, null);
+                                        GameManager.Instance.IncrementAchievement(Constants.AchievementId.NO_ONE, 1f, null);
                                     }
 
                                     break;
@@ -903,7 +903,7 @@ namespace QuavaRa
             _player.AnimateAppearState();
             PluginsManager.Instance.LogEvent(new AnalyticsEvent()
             {
-                Category = "Game",
+                Category = Constants.Category.Game,
                 Action = "TutorialStarted"
             });
         }
@@ -914,11 +914,11 @@ namespace QuavaRa
             _systemPopup.OnCancelClicked -= OnTutorialStartSkip;
             // Skipping sets phase 5, which is past every tutorial check. ShowDialog called again
             // then reaches the normal player-appear path.
-            GameSettings.TutorialPhase = 5;
+            GameSettings.TutorialPhase = Constants.TutorialPhasesTotal;
             ShowDialog();
             PluginsManager.Instance.LogEvent(new AnalyticsEvent()
             {
-                Category = "Game",
+                Category = Constants.Category.Game,
                 Action = "TutorialSkipped"
             });
         }
@@ -956,7 +956,7 @@ namespace QuavaRa
                 ShowDialog();
                 PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                 {
-                    Category = "Game",
+                    Category = Constants.Category.Game,
                     Action = "TutorialCompleted"
                 });
             };

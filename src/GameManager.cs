@@ -110,11 +110,11 @@ namespace QuavaRa
                 switch (_worldScene)
                 {
                     case GameScenes.Forest:
-                        return "AmongTrees";
+                        return Constants.AchievementId.AMONG_TREES;
                     case GameScenes.Castle:
-                        return "EndIlllusions";
+                        return Constants.AchievementId.END_ILLUSIONS;
                     case GameScenes.Cave:
-                        return "AloneDark";
+                        return Constants.AchievementId.ALONE_DARK;
                     default:
                         return string.Empty;
                 }
@@ -128,11 +128,11 @@ namespace QuavaRa
                 switch (_worldScene)
                 {
                     case GameScenes.Forest:
-                        return "ForestWealth";
+                        return Constants.AchievementId.FOREST_WEALTH;
                     case GameScenes.Castle:
-                        return "MoneyIllusion";
+                        return Constants.AchievementId.MONEY_ILLUSION;
                     case GameScenes.Cave:
-                        return "PirateTreasure";
+                        return Constants.AchievementId.PIRATE_TREASURE;
                     default:
                         return string.Empty;
                 }
@@ -146,11 +146,11 @@ namespace QuavaRa
                 switch (_worldScene)
                 {
                     case GameScenes.Forest:
-                        return "HauntedForest";
+                        return Constants.LeaderboardId.FOREST;
                     case GameScenes.Castle:
-                        return "CastleIllusions";
+                        return Constants.LeaderboardId.CASTLE;
                     case GameScenes.Cave:
-                        return "BlackCave";
+                        return Constants.LeaderboardId.CAVE;
                     default:
                         return string.Empty;
                 }
@@ -256,7 +256,7 @@ namespace QuavaRa
             {
                 // The tutorial shows only in the Forest, while phase is below 5 and the level
                 // number equals the phase, so level 2 shows while phase is 2.
-                return GameSettings.TutorialPhase < 5 && _levelNumber == GameSettings.TutorialPhase && _worldScene == GameScenes.Forest;
+                return GameSettings.TutorialPhase < Constants.TutorialPhasesTotal && _levelNumber == GameSettings.TutorialPhase && _worldScene == GameScenes.Forest;
             }
         }
 
@@ -394,11 +394,11 @@ namespace QuavaRa
                 // unlocks, so offline launches are not counted.
                 PluginsManager.Instance.AuthenticateAtGameService(success =>
                 {
-                    if (success && !IsAchievementUnlocked("EnterLab"))
+                    if (success && !IsAchievementUnlocked(Constants.AchievementId.ENTER_LAB))
                     {
                         _playerData.LaunchesCount++;
                         SyncPlayerData();
-                        IncrementAchievement("EnterLab", _playerData.LaunchesCount);
+                        IncrementAchievement(Constants.AchievementId.ENTER_LAB, _playerData.LaunchesCount);
                     }
                 });
             }));
@@ -444,22 +444,22 @@ namespace QuavaRa
                 // the new total as progress toward each coin achievement.
                 if (_playerData.Coins < value)
                 {
-                    if (!IsAchievementUnlocked("EnoughCoin"))
-                        IncrementAchievement("EnoughCoin", value);
+                    if (!IsAchievementUnlocked(Constants.AchievementId.ENOUGH_COIN))
+                        IncrementAchievement(Constants.AchievementId.ENOUGH_COIN, value);
 
-                    if (!IsAchievementUnlocked("HardCoin"))
-                        IncrementAchievement("HardCoin", value);
+                    if (!IsAchievementUnlocked(Constants.AchievementId.HARD_COIN))
+                        IncrementAchievement(Constants.AchievementId.HARD_COIN, value);
 
-                    if (!IsAchievementUnlocked("PennyThoughts"))
-                        IncrementAchievement("PennyThoughts", value);
+                    if (!IsAchievementUnlocked(Constants.AchievementId.PENNY_THOUGHTS))
+                        IncrementAchievement(Constants.AchievementId.PENNY_THOUGHTS, value);
                 }
                 else
                 {
                     // A drop adds the difference to CoinsSpent, so going from 100 to 40 adds 60.
                     _playerData.CoinsSpent += _playerData.Coins - value;
 
-                    if (!IsAchievementUnlocked("NoMoney"))
-                        IncrementAchievement("NoMoney", _playerData.CoinsSpent);
+                    if (!IsAchievementUnlocked(Constants.AchievementId.NO_MONEY))
+                        IncrementAchievement(Constants.AchievementId.NO_MONEY, _playerData.CoinsSpent);
                 }
 
                 // The new total is saved with the change; a negative value is stored as 0.
@@ -479,8 +479,8 @@ namespace QuavaRa
             // matching achievement entry or the lookup throws.
             IncrementAchievement(((Character)index).ToString(), 1f);
 
-            if(!IsAchievementUnlocked("BigFamily"))
-                IncrementAchievement("BigFamily", _playerData.UnlockedCharacters.Count);
+            if(!IsAchievementUnlocked(Constants.AchievementId.BIG_FAMILY))
+                IncrementAchievement(Constants.AchievementId.BIG_FAMILY, _playerData.UnlockedCharacters.Count);
         }
 
         /// <summary>
@@ -576,7 +576,7 @@ namespace QuavaRa
                 // twice depends on the collection type.
                 _playerData.UnlockedAchievements.Add(id);
                 SyncPlayerData();
-                PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Game", Action = "AchievementUnlocked", Label = id });
+                PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Game, Action = "AchievementUnlocked", Label = id });
             }
 
             PluginsManager.Instance.IncrementAchievement(achievement.GsId, progress * 100, callback);
@@ -595,7 +595,7 @@ namespace QuavaRa
         {
             switch (action)
             {
-                case "shop":
+                case PluginsManager.ShopKey:
                     StartCoroutine(OpenShopDelayed());
                     break;
             }

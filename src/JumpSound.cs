@@ -22,7 +22,7 @@ namespace QuavaRa
         {
             // Resetting the postfix to "Jump" on exit means a different postfix lasts only for the
             // next entry.
-            _soundNamePostfix = "Jump";
+            _soundNamePostfix = Player._jumpTrigger;
         }
     }
 }

@@ -1235,7 +1235,7 @@ namespace QuavaRa
                 parameters.Add("Value", ae.Value);
             }
 
-            if (ae.Category == "Game")
+            if (ae.Category == Constants.Category.Game)
             {
                 if (!string.IsNullOrEmpty(ae.Deaths))
                 {
@@ -1295,7 +1295,7 @@ namespace QuavaRa
                 eventValue.Add("Value", ae.Value.ToString());
             }
 
-            if (ae.Category == "Game")
+            if (ae.Category == Constants.Category.Game)
             {
                 if (!string.IsNullOrEmpty(ae.Deaths))
                 {
@@ -1392,21 +1392,21 @@ namespace QuavaRa
                 hitBuilder.SetEventValue(ae.Value.Value);
             }
 
-            if (ae.Category == "Game")
+            if (ae.Category == Constants.Category.Game)
             {
                 if (!string.IsNullOrEmpty(ae.Deaths))
                 {
-                    hitBuilder.SetCustomMetric(1, ae.Deaths);
+                    hitBuilder.SetCustomMetric(Constants.CustomMetrics.DeathsIndex, ae.Deaths);
                 }
 
                 if (!string.IsNullOrEmpty(ae.TotalGems))
                 {
-                    hitBuilder.SetCustomMetric(2, ae.TotalGems);
+                    hitBuilder.SetCustomMetric(Constants.CustomMetrics.TotalGemsIndex, ae.TotalGems);
                 }
 
                 if (!string.IsNullOrEmpty(ae.CollectedGems))
                 {
-                    hitBuilder.SetCustomMetric(3, ae.CollectedGems);
+                    hitBuilder.SetCustomMetric(Constants.CustomMetrics.GemsCollectedIndex, ae.CollectedGems);
                 }
             }
 
@@ -1497,7 +1497,7 @@ namespace QuavaRa
             string recording = GameSettings.IsRecording ? "EP On" : "EP Off";
             string body = string.Format("{0}, {1}, {2}, {3}, {4}, {5}", platform, version, device, OS, language, recording);
             body = body.EscapeUrl();
-            string url = String.Format("mailto:{0}?subject={1}&body={2}", "support@studio.example", subject, body);
+            string url = String.Format("mailto:{0}?subject={1}&body={2}", Constants.SupportEmailAddress, subject, body);
             Application.OpenURL(url);
         }
 
@@ -1539,7 +1539,7 @@ namespace QuavaRa
                         GameManager.Instance.MakeDeeplinkAction(action);
 
                         AnalyticsEvent ae = new AnalyticsEvent();
-                        ae.Category = "System";
+                        ae.Category = Constants.Category.System;
                         ae.Action = "PushOpen";
                         ae.Label = action;
 
@@ -1571,7 +1571,7 @@ namespace QuavaRa
         private void OnUserAttemptToRate()
         {
             AnalyticsEvent ae = new AnalyticsEvent();
-            ae.Category = "System";
+            ae.Category = Constants.Category.System;
             ae.Action = "UniRate";
             ae.Label = "Rate";
 
@@ -1581,7 +1581,7 @@ namespace QuavaRa
         private void OnUserDeclinedToRate()
         {
             AnalyticsEvent ae = new AnalyticsEvent();
-            ae.Category = "System";
+            ae.Category = Constants.Category.System;
             ae.Action = "UniRate";
             ae.Label = "Cancel";
 
@@ -1591,7 +1591,7 @@ namespace QuavaRa
         private void OnUserWantReminderToRate()
         {
             AnalyticsEvent ae = new AnalyticsEvent();
-            ae.Category = "System";
+            ae.Category = Constants.Category.System;
             ae.Action = "UniRate";
             ae.Label = "Remind";
 

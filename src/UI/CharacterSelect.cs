@@ -135,7 +135,7 @@ namespace QuavaRa.UI
 
             PluginsManager.Instance.LogEvent(new AnalyticsEvent
             {
-                Category = "Characters",
+                Category = Constants.Category.Characters,
                 Action = "GetCoins"
             });
         }
@@ -199,7 +199,7 @@ namespace QuavaRa.UI
 
                         PluginsManager.Instance.LogEvent(new AnalyticsEvent
                         {
-                            Category = "Characters",
+                            Category = Constants.Category.Characters,
                             Action = "CharacterUnlock",
                             Label = ((Character)index).ToString(),
                             Value = -_characters[index].Price
@@ -230,7 +230,7 @@ namespace QuavaRa.UI
 
                     PluginsManager.Instance.LogEvent(new AnalyticsEvent
                     {
-                        Category = "Characters",
+                        Category = Constants.Category.Characters,
                         Action = "CharacterSelect",
                         Label = ((Character)index).ToString()
                     });
@@ -289,7 +289,7 @@ namespace QuavaRa.UI
 
                     PluginsManager.Instance.LogEvent(new AnalyticsEvent
                     {
-                        Category = "Characters",
+                        Category = Constants.Category.Characters,
                         Action = "ReceivedCoins",
                         Value = PluginsManager.Instance.RemoteData.WatchVideoReward
                     });

@@ -288,7 +288,7 @@ namespace QuavaRa.UI
       PluginsManager.Instance.ShowRewardedVideo();
       PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
-        Category = "Game",
+        Category = Constants.Category.Game,
         Action = "DoubleCoins",
         Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber)
       });
@@ -317,7 +317,7 @@ namespace QuavaRa.UI
       _scrollMonster.Idle();
       PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
-        Category = "Game",
+        Category = Constants.Category.Game,
         Action = "LevelResetMenu",
         Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber),
         Deaths = DeathCount.ToString()
@@ -377,7 +377,7 @@ namespace QuavaRa.UI
       {
         PluginsManager.Instance.LogEvent(new AnalyticsEvent()
         {
-          Category = "Game",
+          Category = Constants.Category.Game,
           Action = "EveryPlayClick",
           Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber)
         });
@@ -403,7 +403,7 @@ namespace QuavaRa.UI
       AudioManager.Instance.PlaySfx("ButtonClicked");
       PluginsManager.Instance.LogEvent(new AnalyticsEvent()
       {
-        Category = "Game",
+        Category = Constants.Category.Game,
         Action = "Share",
         Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber)
       });
@@ -427,13 +427,13 @@ namespace QuavaRa.UI
         // The count is incremented and synced before being passed to both achievements.
         GameManager.Instance.PlayerData.SharedReplaysCount++;
         GameManager.Instance.SyncPlayerData();
-        if (!GameManager.Instance.IsAchievementUnlocked("FilmDirector"))
-          GameManager.Instance.IncrementAchievement("FilmDirector", GameManager.Instance.PlayerData.SharedReplaysCount, null);
-        if (!GameManager.Instance.IsAchievementUnlocked("ShareFun"))
-          GameManager.Instance.IncrementAchievement("ShareFun", GameManager.Instance.PlayerData.SharedReplaysCount, null);
+        if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.FILM_DIRECTOR))
+          GameManager.Instance.IncrementAchievement(Constants.AchievementId.FILM_DIRECTOR, GameManager.Instance.PlayerData.SharedReplaysCount, null);
+        if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.SHARE_FUN))
+          GameManager.Instance.IncrementAchievement(Constants.AchievementId.SHARE_FUN, GameManager.Instance.PlayerData.SharedReplaysCount, null);
         PluginsManager.Instance.LogEvent(new AnalyticsEvent()
         {
-          Category = "Game",
+          Category = Constants.Category.Game,
           Action = "EveryPlayShare",
           Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber),
           Value = PluginsManager.Instance.RemoteData.ShareReplayReward
@@ -464,7 +464,7 @@ namespace QuavaRa.UI
         _fortuneWheelButton.Interactable = false;
         PluginsManager.Instance.LogEvent(new AnalyticsEvent()
         {
-          Category = "Game",
+          Category = Constants.Category.Game,
           Action = "CoinsDoubled",
           Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber),
           Value = _multipliedResult

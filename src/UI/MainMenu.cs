@@ -151,7 +151,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("CardsDeckClicked");
             PluginsManager.Instance.FreeGame();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Menu", Action = "FreeGame" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Menu, Action = "FreeGame" });
         }
 
         // Event.
@@ -159,7 +159,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("ChessboardClicked");
             PluginsManager.Instance.ShowChartboostMoreApps();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Menu", Action = "MoreGames" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Menu, Action = "MoreGames" });
         }
 
         // Event.
@@ -175,9 +175,9 @@ namespace QuavaRa.UI
             // Clicking while the device shows the stone item counts toward the achievement, and
             // the click does not also start play. Once the achievement is unlocked, clicks start
             // play instead.
-            if (!GameManager.Instance.IsAchievementUnlocked("Stone") && _portalDevice.IsItemStone)
+            if (!GameManager.Instance.IsAchievementUnlocked(Constants.AchievementId.STONE) && _portalDevice.IsItemStone)
             {
-                GameManager.Instance.IncrementAchievement("Stone", 1f, null);
+                GameManager.Instance.IncrementAchievement(Constants.AchievementId.STONE, 1f, null);
             }
             else
             {
@@ -190,7 +190,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("BooksClicked");
             PluginsManager.Instance.ShowLeaderboards();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Menu", Action = "Leaderboards" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Menu, Action = "Leaderboards" });
         }
 
         // Event.
@@ -198,7 +198,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("GoldenCupClicked");
             PluginsManager.Instance.ShowAchievements();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Menu", Action = "Achievements" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Menu, Action = "Achievements" });
         }
 
         // Event.
@@ -206,7 +206,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("MagicBallClicked");
             PluginsManager.Instance.ShowEveryPlay();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Menu", Action = "EveryPlay" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Menu, Action = "EveryPlay" });
         }
 
         // Event.

@@ -97,7 +97,7 @@ namespace QuavaRa.UI
                     _coinsFrame.UpdateValue();
                     // The label has the form "world-level", e.g. "2-15", and the logged value is
                     // the negative price.
-                    PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Game", Action = "LevelSkipped", Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber), Value = -PluginsManager.Instance.RemoteData.SkipLevelPrice });
+                    PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Game, Action = "LevelSkipped", Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber), Value = -PluginsManager.Instance.RemoteData.SkipLevelPrice });
 
                     if (OnSkipLevel != null)
                     {
@@ -116,7 +116,7 @@ namespace QuavaRa.UI
         public void OnRestartButtonClicked()
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Game", Action = "LevelResetPause", Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber), Deaths = DeathCount.ToString() });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Game, Action = "LevelResetPause", Label = string.Format("{0}-{1}", GameManager.Instance.WorldIndex, GameManager.Instance.LevelNumber), Deaths = DeathCount.ToString() });
             
             if (OnGameReplay != null)
             {

@@ -112,7 +112,7 @@ namespace QuavaRa.UI
         public void OnMusicSliderClicked()
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Settings", Action = "Music"});
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Settings, Action = "Music"});
         }
 
         // Event.
@@ -126,7 +126,7 @@ namespace QuavaRa.UI
         public void OnSoundSliderClicked()
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Settings", Action = "FX" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Settings, Action = "FX" });
         }
 
         // Event.
@@ -147,7 +147,7 @@ namespace QuavaRa.UI
                 popup.CoinsActive = false;
                 UIManager.Instance.OpenWindow(popup);
             }
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Settings", Action = "Record", Label = value ? "On" : "Off"});
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Settings, Action = "Record", Label = value ? "On" : "Off"});
         }
 
         // Event.
@@ -155,7 +155,7 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
             PluginsManager.Instance.EmailSupport();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Settings", Action = "Support" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Settings, Action = "Support" });
         }
 
         // Event.
@@ -163,27 +163,27 @@ namespace QuavaRa.UI
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
             WebView popup = UIManager.Instance.GetWindow<WebView>();
-            popup.Url = "http://studio.example/privacy/";
+            popup.Url = Constants.PrivacyUrl;
             UIManager.Instance.OpenWindow(popup);
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Settings", Action = "Privacy" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Settings, Action = "Privacy" });
         }
 
         public void OnFacebookButtonClicked()
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
             WebView popup = UIManager.Instance.GetWindow<WebView>();
-            popup.Url = "https://www.facebook.com/example-game-page/";
+            popup.Url = Constants.FBUrl;
             UIManager.Instance.OpenWindow(popup);
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Settings", Action = "FB" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Settings, Action = "FB" });
         }
 
         public void OnTwitterButtonClicked()
         {
             AudioManager.Instance.PlaySfx("ButtonClicked");
             WebView popup = UIManager.Instance.GetWindow<WebView>();
-            popup.Url = "https://twitter.com/example_studio";
+            popup.Url = Constants.TwitterUrl;
             UIManager.Instance.OpenWindow(popup);
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Settings", Action = "Twitter" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Settings, Action = "Twitter" });
         }
 
         public void OnRateButtonClicked()
@@ -191,7 +191,7 @@ namespace QuavaRa.UI
             AudioManager.Instance.PlaySfx("ButtonClicked");
             // The call name states it asks for a rating only when the network is available.
             UniRate.Instance.RateIfNetworkAvailable();
-            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Settings", Action = "RateMe" });
+            PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Settings, Action = "RateMe" });
         }
     }
 }

@@ -167,10 +167,10 @@ namespace QuavaRa.UI
 			// Analytics action is the last dot-separated part of the product id, e.g.
 			// "com.x.coins100" becomes "CLK-coins100".
 			string title = product.definition.id.Split('.').Last();
-			title = string.Format("{0}-{1}", "CLK", title);
+			title = string.Format("{0}-{1}", Constants.ClickAbbr, title);
 			PluginsManager.Instance.LogEvent(new AnalyticsEvent
 			{
-				Category = "Shop",
+				Category = Constants.Category.Shop,
 				Action = title
 			});
 		}
@@ -182,7 +182,7 @@ namespace QuavaRa.UI
 
 			PluginsManager.Instance.LogEvent(new AnalyticsEvent
 			{
-				Category = "Shop",
+				Category = Constants.Category.Shop,
 				Action = "GetCoins"
 			});
 		}
@@ -194,7 +194,7 @@ namespace QuavaRa.UI
 
 			PluginsManager.Instance.LogEvent(new AnalyticsEvent
 			{
-				Category = "Shop",
+				Category = Constants.Category.Shop,
 				Action = "Restore"
 			});
 		}
@@ -226,7 +226,7 @@ namespace QuavaRa.UI
 
 				PluginsManager.Instance.LogEvent(new AnalyticsEvent
 				{
-					Category = "Shop",
+					Category = Constants.Category.Shop,
 					Action = "ReceivedCoins",
 					Value = PluginsManager.Instance.RemoteData.WatchVideoReward
 				});
@@ -283,10 +283,10 @@ namespace QuavaRa.UI
 			});
 
 			string title = product.definition.id.Split('.').Last();
-			title = string.Format("{0}-{1}", "IAP", title);
+			title = string.Format("{0}-{1}", Constants.InAppPurchaseAbbr, title);
 			PluginsManager.Instance.LogEvent(new AnalyticsEvent
 			{
-				Category = "Shop",
+				Category = Constants.Category.Shop,
 				Action = title,
 				Value = remoteData.Type == Purchasing.ProductType.Consumable ? (long)remoteData.Value : (long?)null
 			});

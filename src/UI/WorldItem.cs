@@ -117,7 +117,7 @@ namespace QuavaRa.UI
                     AudioManager.Instance.PlaySfx("NewCharacterUnlocked");
                     GameManager.Instance.UnlockWorld(_worldIndex);
                     Locked = false;
-                    PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = "Game", Action = "WorldUnlockBuy", Label = string.Format("{0}", _worldIndex) });
+                    PluginsManager.Instance.LogEvent(new AnalyticsEvent() { Category = Constants.Category.Game, Action = "WorldUnlockBuy", Label = string.Format("{0}", _worldIndex) });
                 };
                 UIManager.Instance.OpenWindow(popup);
             }
