@@ -580,7 +580,7 @@ namespace QuavaRa
                 _completeMenu.GemsCollected = _gemsCollected;
                 _completeMenu.TotalGems = _totalGems;
                 _completeMenu.Result = levelReward;
-                _completeMenu.Progress = (float)worldSaveData.LastUnlockedLevel / (float)worldSaveData.Levels.Count;
+                _completeMenu.Progress = (float)worldSaveData.LastUnlockedLevel / worldSaveData.Levels.Count;
                 _completeMenu.LevelSkipped = _levelSkipped;
                 UIManager.Instance.OpenWindow(_completeMenu);
                 _hudMenu.PauseButtonEnabled = true;
@@ -613,7 +613,7 @@ namespace QuavaRa
                         // The popup type is built from the character enum name plus "Unlocked".
                         // Each character that can be unlocked needs a SystemPopupType member with
                         // that exact name.
-                        systemPopup.Type = string.Format("{0}Unlocked", (Character)GameManager.Instance.CharacterIndex).ToString().ToEnum<SystemPopupType>();
+                        systemPopup.Type = string.Format("{0}Unlocked", (Character)GameManager.Instance.CharacterIndex).ToEnum<SystemPopupType>();
                         systemPopup.OkTitle = I2.Loc.ScriptLocalization.Ok;
                         systemPopup.CancelActive = false;
                         systemPopup.CoinsActive = false;
@@ -676,7 +676,7 @@ namespace QuavaRa
                         // The popup type is built from the world enum name plus "Unlocked". Each
                         // world that can be unlocked needs a SystemPopupType member with that
                         // exact name.
-                        systemPopup.Type = string.Format("{0}Unlocked", (GameScenes)(_completeMenu.WorldToLoad + 1)).ToString().ToEnum<SystemPopupType>();
+                        systemPopup.Type = string.Format("{0}Unlocked", (GameScenes)(_completeMenu.WorldToLoad + 1)).ToEnum<SystemPopupType>();
                         systemPopup.OkTitle = I2.Loc.ScriptLocalization.Ok;
                         systemPopup.CancelActive = false;
                         systemPopup.CoinsActive = false;
@@ -708,7 +708,7 @@ namespace QuavaRa
                 // Only the current world's save is written to disk, and that happens after all the
                 // changes to it above. Any change to worldSaveData made after this line would not
                 // be saved.
-                ResourcesUtility.SaveDataToBson<WorldSaveData>(worldSaveData, worldIndex, "dat");
+                ResourcesUtility.SaveDataToBson(worldSaveData, worldIndex, "dat");
 
                 PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                 {

@@ -40,14 +40,14 @@ namespace QuavaRa
 
         public static bool IsRecording
         {
-            get { return PlayerPrefs.GetInt(IS_RECORDING_KEY, 0) == 1 ? true : false; }
+            get { return PlayerPrefs.GetInt(IS_RECORDING_KEY, 0) == 1; }
             set { PlayerPrefs.SetInt(IS_RECORDING_KEY, value ? 1 : 0); }
         }
 
         public static bool IsFirstLaunch
         {
             // With no key stored this is true, so a fresh install counts as a first launch.
-            get { return PlayerPrefs.GetInt(IS_FIRST_LAUNCH, 1) == 1 ? true : false; }
+            get { return PlayerPrefs.GetInt(IS_FIRST_LAUNCH, 1) == 1; }
             set { PlayerPrefs.SetInt(IS_FIRST_LAUNCH, value ? 1 : 0); }
         }
 

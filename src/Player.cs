@@ -90,11 +90,11 @@ namespace QuavaRa
             _jumpSound.SoundNamePrefix = GameManager.Instance.PlayerData.SelectedCharacter.ToString();
             _jumpSound.SoundNamePostfix = _jumpTrigger;
             
-            _animator.GetBehaviour<DoubleJumpSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter.ToString(), _jumpTrigger);
-            _animator.GetBehaviour<BlinkSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter.ToString(), _blinkTrigger);
-            _animator.GetBehaviour<DeathSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter.ToString(), _deathTrigger);
-            _animator.GetBehaviour<RunSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter.ToString(), _runTrigger);
-            _animator.GetBehaviour<LandSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter.ToString(), _landTrigger);
+            _animator.GetBehaviour<DoubleJumpSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter, _jumpTrigger);
+            _animator.GetBehaviour<BlinkSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter, _blinkTrigger);
+            _animator.GetBehaviour<DeathSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter, _deathTrigger);
+            _animator.GetBehaviour<RunSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter, _runTrigger);
+            _animator.GetBehaviour<LandSound>().SoundName = string.Format("{0}{1}", GameManager.Instance.PlayerData.SelectedCharacter, _landTrigger);
         }
 
         /// <summary>
@@ -109,8 +109,8 @@ namespace QuavaRa
 
             // Appear and teleport triggers are named per world, for example a world scene Forest
             // gives the triggers ForestAppear and ForestTeleport.
-            _appearTrigger = string.Format("{0}{1}", GameManager.Instance.WorldScene.ToString(), _appearTriggerPostfix);
-            _teleportTrigger = string.Format("{0}{1}", GameManager.Instance.WorldScene.ToString(), _teleportTriggerPostfix);
+            _appearTrigger = string.Format("{0}{1}", GameManager.Instance.WorldScene, _appearTriggerPostfix);
+            _teleportTrigger = string.Format("{0}{1}", GameManager.Instance.WorldScene, _teleportTriggerPostfix);
         }
 
         protected override void OnDestroy()

@@ -411,7 +411,7 @@ namespace QuavaRa
 			else
 			{
                 _remoteData = new RemoteData(_inAppItems, _wheelItems);
-				ResourcesUtility.SaveDataToBson<RemoteData>(_remoteData, "RemoteData", "dat");
+				ResourcesUtility.SaveDataToBson(_remoteData, "RemoteData", "dat");
 			}
 		}
 
@@ -442,7 +442,7 @@ namespace QuavaRa
 				if (ResourcesUtility.IsValidJSON(jsonString))
 				{
 					_remoteData = ResourcesUtility.ConvertJsonToData<RemoteData>(jsonString);
-					ResourcesUtility.SaveDataToBson<RemoteData>(_remoteData, "RemoteData", "dat");
+					ResourcesUtility.SaveDataToBson(_remoteData, "RemoteData", "dat");
 				}
 			}
 

@@ -47,7 +47,7 @@ namespace QuavaRa
         {
             // The clip name joins the current world scene with "Decay", so each world needs its
             // own decay clip.
-            AudioManager.Instance.PlaySfx($"{GameManager.Instance.WorldScene.ToString()}{_decayStateName}");
+            AudioManager.Instance.PlaySfx($"{GameManager.Instance.WorldScene}{_decayStateName}");
 
             _animator.SetTrigger(_decayStateName);
         }

@@ -167,7 +167,7 @@ namespace QuavaRa.UI
       {
         if (GameSettings.IsRecording)
         {
-          _videoShareButton.Value = string.Format("+{0}", PluginsManager.Instance.RemoteData.ShareReplayReward.ToString());
+          _videoShareButton.Value = string.Format("+{0}", PluginsManager.Instance.RemoteData.ShareReplayReward);
           _videoShareButton.State = VideoShareButton.ShareState.Active;
         }
         else
@@ -177,11 +177,11 @@ namespace QuavaRa.UI
         _videoShareButton.State = VideoShareButton.ShareState.InActive;
       // Each subscription here is paired with an unsubscription in Close. Opening twice without
       // closing would run the handlers twice.
-      PluginsManager.Instance.OnEveryPlayUploaded += new Action(OnEveryPlayShareCompleted);
-      PluginsManager.Instance.OnRewardedVideoCompleted += new Action(OnRewardedVideoCompleted);
-      _scrollMonster.OnAppearFinished += new Action(OnScrollMonsterAppearFinished);
-      _flask.OnAnimationFinished += new Action(OnFlaskAnimationFinished);
-      _coinsFrame.OnShopOpen += new Action(OnShopOpened);
+      PluginsManager.Instance.OnEveryPlayUploaded += OnEveryPlayShareCompleted;
+      PluginsManager.Instance.OnRewardedVideoCompleted += OnRewardedVideoCompleted;
+      _scrollMonster.OnAppearFinished += OnScrollMonsterAppearFinished;
+      _flask.OnAnimationFinished += OnFlaskAnimationFinished;
+      _coinsFrame.OnShopOpen += OnShopOpened;
       // LevelNumber is zero-based, so one is added for display.
       string str = string.Format(I2.Loc.ScriptLocalization.LevelCompleted, GameManager.Instance.LevelNumber + 1);
       _title.text = string.Format("\"{0}\"\n{1}", Title, str);
@@ -250,12 +250,11 @@ namespace QuavaRa.UI
     public override void Close()
     {
       base.Close();
-      // Removing a new delegate over the same method and target removes the one added in Open.
-      PluginsManager.Instance.OnEveryPlayUploaded -= new Action(OnEveryPlayShareCompleted);
-      PluginsManager.Instance.OnRewardedVideoCompleted -= new Action(OnRewardedVideoCompleted);
-      _scrollMonster.OnAppearFinished -= new Action(OnScrollMonsterAppearFinished);
-      _flask.OnAnimationFinished -= new Action(OnFlaskAnimationFinished);
-      _coinsFrame.OnShopOpen -= new Action(OnShopOpened);
+      PluginsManager.Instance.OnEveryPlayUploaded -= OnEveryPlayShareCompleted;
+      PluginsManager.Instance.OnRewardedVideoCompleted -= OnRewardedVideoCompleted;
+      _scrollMonster.OnAppearFinished -= OnScrollMonsterAppearFinished;
+      _flask.OnAnimationFinished -= OnFlaskAnimationFinished;
+      _coinsFrame.OnShopOpen -= OnShopOpened;
       int i = 0;
       while (i < _textRows.Count)
       {
@@ -340,7 +339,7 @@ namespace QuavaRa.UI
         window.BodyText = string.Format(I2.Loc.ScriptLocalization.NewWorld, GameManager.Instance.LocalizedWorldName((GameScenes)(WorldToLoad + 1)));
         // The popup type is parsed from the scene name plus "Unlocked". A matching SystemPopupType
         // member must exist.
-        window.Type = StringExtension.ToEnum<SystemPopupType>(string.Format("{0}Unlocked", ((GameScenes)(WorldToLoad + 1)).ToString()));
+        window.Type = string.Format("{0}Unlocked", (GameScenes)(WorldToLoad + 1)).ToEnum<SystemPopupType>();
         window.OkTitle = I2.Loc.ScriptLocalization.Yes;
         window.CancelActive = true;
         window.CancelText = I2.Loc.ScriptLocalization.Later;

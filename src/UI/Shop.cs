@@ -288,7 +288,7 @@ namespace QuavaRa.UI
 			{
 				Category = Constants.Category.Shop,
 				Action = title,
-				Value = remoteData.Type == Purchasing.ProductType.Consumable ? (long)remoteData.Value : (long?)null
+				Value = remoteData.Type == Purchasing.ProductType.Consumable ? remoteData.Value : (long?)null
 			});
 		}
 
