@@ -100,9 +100,9 @@ namespace QuavaRa
             }
         }
 
-        private void LoadLevel(GameScenes worldIndex, int levelIndex)
+        private void LoadLevel(GameScenes worldScene, int levelIndex)
         {
-            var levelData = ResourcesUtility.LoadLevel(worldIndex, levelIndex);
+            var levelData = ResourcesUtility.LoadLevel(worldScene, levelIndex);
             var characterData = levelData.Character;
             _controlTypePopup.ControlType = characterData.Control;
             _title = levelData.General.Title;
@@ -139,8 +139,8 @@ namespace QuavaRa
                         _player.Controller.TimeToJumpApex = characterData.TimeToJumpApex;
                         _player.Controller.Type = characterData.Control;
                         _player.Flipped = brushData.Flipped;
-                        var ao = ResourcesUtility.LoadCharacterAnimator(GameManager.Instance.PlayerData.SelectedCharacter);
-                        _player.Animator.runtimeAnimatorController = ao;
+                        var animatorController = ResourcesUtility.LoadCharacterAnimator(GameManager.Instance.PlayerData.SelectedCharacter);
+                        _player.Animator.runtimeAnimatorController = animatorController;
                         _player.Prepare();
                         break;
                     case BrushCategory.Misc:
@@ -550,7 +550,7 @@ namespace QuavaRa
                     UIManager.Instance.CloseActiveWindow();
                 }
 
-                string worldIndex = GameManager.Instance.WorldScene.ToString();
+                string worldSceneName = GameManager.Instance.WorldScene.ToString();
                 var worldSaveData = GameManager.Instance.SaveData[GameManager.Instance.WorldScene];
                 var levelSaveData = worldSaveData.Levels[GameManager.Instance.LevelNumber];
                 // The save is overwritten with this run's numbers rather than the best run. The
@@ -708,7 +708,7 @@ namespace QuavaRa
                 // Only the current world's save is written to disk, and that happens after all the
                 // changes to it above. Any change to worldSaveData made after this line would not
                 // be saved.
-                ResourcesUtility.SaveDataToBson(worldSaveData, worldIndex, "dat");
+                ResourcesUtility.SaveDataToBson(worldSaveData, worldSceneName, "dat");
 
                 PluginsManager.Instance.LogEvent(new AnalyticsEvent()
                 {

@@ -183,8 +183,8 @@ namespace QuavaRa.UI
       _flask.OnAnimationFinished += OnFlaskAnimationFinished;
       _coinsFrame.OnShopOpen += OnShopOpened;
       // LevelNumber is zero-based, so one is added for display.
-      string str = string.Format(I2.Loc.ScriptLocalization.LevelCompleted, GameManager.Instance.LevelNumber + 1);
-      _title.text = string.Format("\"{0}\"\n{1}", Title, str);
+      string levelCompleted = string.Format(I2.Loc.ScriptLocalization.LevelCompleted, GameManager.Instance.LevelNumber + 1);
+      _title.text = string.Format("\"{0}\"\n{1}", Title, levelCompleted);
       _reward.text = RewardAmount.ToString();
       _death.text = DeathCount.ToString();
       // The displayed gem count is GemsCollected plus one.
