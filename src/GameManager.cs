@@ -185,9 +185,9 @@ namespace QuavaRa
                 switch (_worldScene)
                 {
                     case GameScenes.Forest:
-                        return 5;
+                        return (int)Character.Brain;
                     case GameScenes.Castle:
-                        return 6;
+                        return (int)Character.Fishman;
                     case GameScenes.Cave:
                         return -1;
                     default:
